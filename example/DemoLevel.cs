@@ -142,23 +142,19 @@ public class DemoLevel
             actions.Add((from, from + (words.Length > 2 ? Math.Max(1, Frames(words[2])) : 1), words[1]));
         }
         int end = actions.Select(action => action.to).DefaultIfEmpty(0).Max() + 60 * FramesPerSecond;
+        string[] keys = actions.Select(action => action.what).Where(what => what != "top" && !what.Contains('x')).Distinct().ToArray();
         for (int frame = 1; frame <= end && !Engine.quit; frame++)
         {
-            bool top = false;
-            foreach (var (from, to, what) in actions)
+            bool During(string what) => actions.Any(action => action.what == what && action.from <= frame && frame < action.to);
+            foreach (string what in actions.Where(action => action.from == frame && action.what.Contains('x')).Select(action => action.what))
             {
                 string[] size = what.Split('x');
-                if (size.Length == 2 && frame == from)
-                {
-                    Screen.width = int.Parse(size[0]);
-                    Screen.height = int.Parse(size[1]);
-                }
-                else if (what == "top")
-                    top |= from <= frame && frame < to;
+                Screen.width = int.Parse(size[0]);
+                Screen.height = int.Parse(size[1]);
             }
-            foreach (string key in actions.Select(action => action.what).Distinct().Where(what => what != "top" && !what.Contains('x')))
-                Input.Hold(key, actions.Any(action => action.what == key && action.from <= frame && frame < action.to));
-            Input.mousePosition = new Vector3(Screen.width / 2f, top ? Screen.height : Screen.height / 2f, 0f);
+            foreach (string key in keys)
+                Input.Hold(key, During(key));
+            Input.mousePosition = new Vector3(Screen.width / 2f, During("top") ? Screen.height : Screen.height / 2f, 0f);
             Engine.Step(1f / FramesPerSecond);
             if (frame % FramesPerSecond == 0)
                 Engine.output.WriteLine($"[{Engine.time:F2}] screen: sky tint {RenderSettings.skybox.GetColor("_Tint")}, models {string.Join(" and ", level.modelMaterials.Select(material => material.GetColor("_Color")))}, info text alpha {level.infoText.alpha:F2}, instructions alpha {level.instructionsText.alpha:F2}, rockets alive {level.spawner.transform.childCount}");

@@ -42,18 +42,19 @@ namespace UnityEngine
             foreach (MonoBehaviour script in components.OfType<MonoBehaviour>().ToList())
                 Awaken(script);
             List<Component> frame = components.Where(component => component.gameObject.live).ToList();
+            List<MonoBehaviour> scripts = frame.OfType<MonoBehaviour>().ToList();
             foreach (var invoke in invokes.Where(invoke => invoke.due <= time).ToList())
             {
                 invokes.Remove(invoke);
                 Call(invoke.script, invoke.method);
             }
-            foreach (Component script in frame)
+            foreach (MonoBehaviour script in scripts)
                 Call(script, "FixedUpdate");
             foreach (Rigidbody body in frame.OfType<Rigidbody>())
                 body.Step(deltaTime);
-            foreach (Component script in frame)
+            foreach (MonoBehaviour script in scripts)
                 Call(script, "Update");
-            foreach (Component script in frame.Where(script => script.GetComponent<Camera>() != null))
+            foreach (MonoBehaviour script in scripts.Where(script => script.GetComponent<Camera>() != null))
                 Call(script, "OnRenderImage", null, null);
             foreach (GameObject gameObject in destroys.Where(gameObject => !gameObject.destroyed))
             {
@@ -76,7 +77,7 @@ namespace UnityEngine
             }
         }
 
-        static void Call(Component script, string method, params object[] arguments)
+        static void Call(MonoBehaviour script, string method, params object[] arguments)
         {
             Type type = script.GetType();
             if (!methods.TryGetValue((type, method), out MethodInfo info))
