@@ -38,6 +38,12 @@ public class Supersampling : MonoBehaviour
         Graphics.Blit(supersamplingRenderTexture, destination);
     }    
 
+    private void OnDestroy()
+    {
+        if (supersamplingRenderTexture != null)
+            Destroy(supersamplingRenderTexture);
+    }
+
     private void UpdateRenderTexture()
     {
         lastScreenHeight = Screen.height;
@@ -67,7 +73,10 @@ public class Supersampling : MonoBehaviour
         Debug.Log("Supersampled resolution: " + renderTargetWidth + "x" + renderTargetHeight);
 
         if (supersamplingRenderTexture != null)
+        {
             supersamplingRenderTexture.Release();
+            Destroy(supersamplingRenderTexture);
+        }
 
         // The texture uses a 24-bit depth buffer so the camera can depth-test while rendering into
         // it.

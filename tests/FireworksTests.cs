@@ -397,10 +397,16 @@ public class FireworksTests
         Screen.height = 1000;
         Engine.Step(Frame);
         Assert.Equal((2160, 2160, 1), (Graphics.screen.width, Graphics.screen.height, Graphics.screen.renders));
+        Assert.Contains("destroyed render texture 3840x2160", log.ToString());
 
         Screen.width = 3000;
         Screen.height = 2400;
         Engine.Step(Frame);
         Assert.Equal((3000, 2400), (Graphics.screen.width, Graphics.screen.height));
+
+        // The last texture goes with the camera.
+        UnityEngine.Object.Destroy(level.cameraTransform.gameObject);
+        Engine.Step(Frame);
+        Assert.Contains("destroyed render texture 3000x2400", log.ToString());
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<(double due, MonoBehaviour script, string method)> invokes = new List<(double, MonoBehaviour, string)>();
-        internal static readonly List<GameObject> destroys = new List<GameObject>();
+        internal static readonly List<Object> destroys = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static TextWriter output { get; set; } = Console.Out;
@@ -34,7 +34,7 @@ namespace UnityEngine
         }
 
         // One frame: due Invokes, FixedUpdate, physics, Update and OnRenderImage of the scripts that
-        // were live when it began, then the frame's Destroys.
+        // were live when it began, then the frame's Destroys, with OnDestroy of the awoken scripts.
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
@@ -56,12 +56,21 @@ namespace UnityEngine
                 Call(script, "Update");
             foreach (MonoBehaviour script in scripts.Where(script => script.GetComponent<Camera>() != null))
                 Call(script, "OnRenderImage", null, null);
-            foreach (GameObject gameObject in destroys.Where(gameObject => !gameObject.destroyed))
+            // OnDestroy may destroy more objects in the same frame.
+            for (int i = 0; i < destroys.Count; i++)
             {
-                gameObject.parent?.children.Remove(gameObject);
-                foreach (GameObject each in gameObject.Tree())
-                    each.destroyed = true;
-                Print($"destroyed {gameObject.name}");
+                if (destroys[i].destroyed)
+                    continue;
+                if (destroys[i] is GameObject gameObject)
+                {
+                    foreach (MonoBehaviour script in gameObject.GetComponentsInChildren<MonoBehaviour>().Where(script => script.awoken))
+                        Call(script, "OnDestroy");
+                    gameObject.parent?.children.Remove(gameObject);
+                    foreach (GameObject each in gameObject.Tree())
+                        each.destroyed = true;
+                }
+                destroys[i].destroyed = true;
+                Print($"destroyed {destroys[i].name}");
             }
             destroys.Clear();
             components.RemoveAll(component => component.gameObject.destroyed);

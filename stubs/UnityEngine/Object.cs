@@ -14,6 +14,8 @@ namespace UnityEngine
 
     public class Object
     {
+        internal bool destroyed;
+
         public string name { get; set; }
 
         // Copies the GameObject with its children and components; a copied field that points into
@@ -46,8 +48,8 @@ namespace UnityEngine
             return copy as T;
         }
 
-        // Removes the GameObject and its children at the end of the frame.
-        public static void Destroy(Object gameObject) => Engine.destroys.Add((GameObject)gameObject);
+        // Removes the object, or the GameObject and its children, at the end of the frame.
+        public static void Destroy(Object obj) => Engine.destroys.Add(obj);
 
         static object Mapped(object value, Dictionary<Object, Object> map) =>
             value is Object original && map.TryGetValue(original, out Object copy) ? copy : value;
@@ -61,7 +63,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal readonly List<GameObject> children = new List<GameObject>();
         internal GameObject parent;
-        internal bool asset, destroyed;
+        internal bool asset;
 
         GameObject()
         {

@@ -54,6 +54,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
+            name = $"render texture {width}x{height}";
         }
 
         public int width { get; }
