@@ -62,15 +62,15 @@ public class RocketLogic : MonoBehaviour
 
     private float explosionSoundDelay = 0f;
     private float explosionSoundDelayPassedTime = 0f;
-    private bool doDoStartExplosionSoundDelay = false;
+    private bool doStartExplosionSoundDelay = false;
 
     private float launchSoundDelay = 0f;
     private float launchSoundDelayPassedTime = 0f;
-    private bool doDoStartLaunchSoundDelay = false;
+    private bool doStartLaunchSoundDelay = false;
 
     private float effectSoundDelay = 0f;
     private float effectSoundDelayPassedTime = 0f;
-    private bool doDoStartEffectSoundDelay = false;
+    private bool doStartEffectSoundDelay = false;
 
     /// <summary>
     /// Extra seconds added after the distance delay before the crackle sound starts.
@@ -181,7 +181,7 @@ public class RocketLogic : MonoBehaviour
 
         #region SoundDelayTimers
 
-        if (doDoStartExplosionSoundDelay)
+        if (doStartExplosionSoundDelay)
         {
             // Each sound waits until the delay has passed, then plays once and its flag clears, so
             // it is never repeated.
@@ -192,11 +192,11 @@ public class RocketLogic : MonoBehaviour
             else
             {
                 explosionSoundSource.Play();
-                doDoStartExplosionSoundDelay = false;
+                doStartExplosionSoundDelay = false;
             }
         }
         
-        if (doDoStartLaunchSoundDelay)
+        if (doStartLaunchSoundDelay)
         {
             if (launchSoundDelayPassedTime <= launchSoundDelay)
             {
@@ -205,11 +205,11 @@ public class RocketLogic : MonoBehaviour
             else
             {
                 launchSoundSource.Play();
-                doDoStartLaunchSoundDelay = false;
+                doStartLaunchSoundDelay = false;
             }
         }
         
-        if (doDoStartEffectSoundDelay)
+        if (doStartEffectSoundDelay)
         {
             if (effectSoundDelayPassedTime <= effectSoundDelay)
             {
@@ -218,7 +218,7 @@ public class RocketLogic : MonoBehaviour
             else
             {
                 effectSoundSource.Play();
-                doDoStartEffectSoundDelay = false;
+                doStartEffectSoundDelay = false;
             }
         }
         #endregion
@@ -245,7 +245,7 @@ public class RocketLogic : MonoBehaviour
                 launchSmokePS.Play();
                 
                 launchSoundDelay = GetSoundDelayTime();
-                doDoStartLaunchSoundDelay = true;
+                doStartLaunchSoundDelay = true;
                 
                 break;
             case RocketState.EXPLODED:
@@ -260,14 +260,14 @@ public class RocketLogic : MonoBehaviour
                 thisRB.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation;
                 
                 explosionSoundDelay = GetSoundDelayTime();
-                doDoStartExplosionSoundDelay = true;
+                doStartExplosionSoundDelay = true;
                 
                 if (effectSoundSource != null && usedSoundsEffect != null && usedSoundsEffect.Length != 0)
                 {
                     // Crackle starts after the burst sound has travelled plus
                     // standardEffectSoundDelay.
                     effectSoundDelay = GetSoundDelayTime() + standardEffectSoundDelay;
-                    doDoStartEffectSoundDelay = true;
+                    doStartEffectSoundDelay = true;
                 }
                 
                 // Needs a DarkeningEffect in the scene; its Awake sets the static instance.
