@@ -346,9 +346,7 @@ public class RocketSpawner : MonoBehaviour
         }
 
         // for Inner effect
-        RocketType rocketType = rocketTypes[rocketIndex];
-
-        switch (rocketType)
+        switch (rocketTypes[rocketIndex])
         {
             case RocketType.STANDARD:
                 // rocketColours[i] needs as many entries as its type reads: one for most types and
@@ -419,8 +417,7 @@ public class RocketSpawner : MonoBehaviour
         {            
             // Enum.GetNames counts every enum member, and the int overload of Random.Range
             // excludes its upper bound, so each type is equally likely.
-            RocketType selectedRocketType = (RocketType)Random.Range(0, System.Enum.GetNames(typeof(RocketType)).Length);
-            rocketTypes[i] = selectedRocketType;            
+            rocketTypes[i] = (RocketType)Random.Range(0, System.Enum.GetNames(typeof(RocketType)).Length);
             delayTimes[i] = Random.Range(minRandomDelayTime, maxRandomDelayTime);
 
             float rndH = Random.Range(0f, 1f);
