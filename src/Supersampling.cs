@@ -57,7 +57,7 @@ public class Supersampling : MonoBehaviour
         if (lastScreenHeight < targetScreenHeight)
         {
             // In case target is bigger than native (most likely in-editor windows)
-            float aspectRatio = (float)lastScreenWidth / (float)lastScreenHeight;
+            float aspectRatio = (float)lastScreenWidth / lastScreenHeight;
 
             renderTargetHeight = targetScreenHeight;
             renderTargetWidth = (int)(targetScreenHeight * aspectRatio);
